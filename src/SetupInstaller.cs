@@ -94,30 +94,40 @@ namespace SetupAction
             }
             else
             {
-                myRegistryKey.CreateSubKey(FileTypeName);
+                myRegistryKey.CreateSubKey(FileTypeName).Close();
                 ex_key = myRegistryKey.OpenSubKey(FileTypeName, true);
                 ex_key.SetValue("", "Exec");
             }
+            ex_key.Close();
  
             // Every extension shares this one "Exec" key, and it is deleted and rebuilt on each
             // call, so anything else added under it is lost.
             ex_key = myRegistryKey.OpenSubKey("Exec", true);
             if (ex_key != null)
             {
+                ex_key.Close();
                 myRegistryKey.DeleteSubKeyTree("Exec");
             }
-            myRegistryKey.CreateSubKey("Exec");
+            myRegistryKey.CreateSubKey("Exec").Close();
             ex_key = myRegistryKey.OpenSubKey("Exec", true);
-            ex_key.CreateSubKey("shell");
+            ex_key.CreateSubKey("shell").Close();
+            newKey = ex_key;
             ex_key = ex_key.OpenSubKey("shell", true);
-            ex_key.CreateSubKey("open");
+            newKey.Close();
+            ex_key.CreateSubKey("open").Close();
+            newKey = ex_key;
             ex_key = ex_key.OpenSubKey("open", true);
-            ex_key.CreateSubKey("command");
+            newKey.Close();
+            ex_key.CreateSubKey("command").Close();
+            newKey = ex_key;
             ex_key = ex_key.OpenSubKey("command", true);
+            newKey.Close();
             // The quotes keep a program path or document path containing spaces as one argument
             // each.
             string FileVal = "\"" + Filename + "\" " + "\"%1\"";
             ex_key.SetValue("", FileVal);
+            ex_key.Close();
+            myRegistryKey.Close();
         }
     }
 }
