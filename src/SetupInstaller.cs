@@ -81,7 +81,7 @@ namespace SetupAction
         public void SaveReg(string Filename, string FileTypeName)
         {
             RegistryKey myRegistryKey;
-            RegistryKey newKey;
+            RegistryKey parentKey;
             RegistryKey ex_key;
             // The empty name opens the root itself for writing, which needs administrator rights.
             myRegistryKey = Registry.ClassesRoot.OpenSubKey("", true);
@@ -111,17 +111,17 @@ namespace SetupAction
             myRegistryKey.CreateSubKey("Exec").Close();
             ex_key = myRegistryKey.OpenSubKey("Exec", true);
             ex_key.CreateSubKey("shell").Close();
-            newKey = ex_key;
+            parentKey = ex_key;
             ex_key = ex_key.OpenSubKey("shell", true);
-            newKey.Close();
+            parentKey.Close();
             ex_key.CreateSubKey("open").Close();
-            newKey = ex_key;
+            parentKey = ex_key;
             ex_key = ex_key.OpenSubKey("open", true);
-            newKey.Close();
+            parentKey.Close();
             ex_key.CreateSubKey("command").Close();
-            newKey = ex_key;
+            parentKey = ex_key;
             ex_key = ex_key.OpenSubKey("command", true);
-            newKey.Close();
+            parentKey.Close();
             // The quotes keep a program path or document path containing spaces as one argument
             // each.
             string FileVal = "\"" + Filename + "\" " + "\"%1\"";
